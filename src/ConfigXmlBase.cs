@@ -1,5 +1,4 @@
 using System;
-using DeviceOperation;
 using DSSLogger;
 using System.IO;
 using System.Reflection;

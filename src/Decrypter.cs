@@ -1,6 +1,7 @@
 namespace DSS.App.FileDownloader
 {
     using DSS.DssFormat;
+    using DSSLogger;
     using System;
     using System.Reflection;
     using System.Runtime.InteropServices;

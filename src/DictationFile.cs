@@ -7,6 +7,7 @@ namespace DSS.App.FileDownloader
     using System.Text;
     using System.Windows.Forms;
     using DSS.DssFormat;
+    using DSSLogger;
     using GlossaryLibrary;
 
     /// <summary>
@@ -1647,6 +1648,7 @@ namespace DSS.App.FileDownloader
                             fsDestination.Write(bytBuffer, 0, iRead);
                         }
                     }
+                    File.SetLastWriteTime(theDestinationFilePath, File.GetLastWriteTime(sourceFilePath));
                 }
                 catch (Exception)
                 {

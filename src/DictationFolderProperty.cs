@@ -3,8 +3,8 @@ using System.Text;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reflection;
-using DeviceOperation;
 using DSSLogger;
+using GlossaryLibrary;
 using System.Drawing.Design;
 using System.IO;
 

@@ -2,6 +2,8 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.Reflection;
+using DSSLogger;
+using GlossaryLibrary;
 
 namespace DSS.App.FileDownloader
 {

@@ -1,6 +1,6 @@
 using System.Text;
 using DSS.App.FileDownloader.Properties;
-using Glossary;
+using GlossaryLibrary;
 
 namespace DSS.App.FileDownloader
 {
@@ -16,7 +16,7 @@ namespace DSS.App.FileDownloader
             : base(false)
         {
             this.DownloadImage = Resources.FD_Icon_MoveToFolder_32;
-            this.MessageLabelText = staysOffline ? Glossary.Glossary.GetString(80036) : Glossary.Glossary.GetString(80035);
+            this.MessageLabelText = staysOffline ? Glossary.GetString(80036) : Glossary.GetString(80035);
         }
     }
 }

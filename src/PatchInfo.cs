@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Reflection;
+using DSSLogger;
 
 namespace DSS.App.FileDownloader
 {

@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reflection;
 using DSS.DssFormat;
+using DSSLogger;
+using GlossaryLibrary;
 
 namespace DSS.App.FileDownloader
 {

@@ -2,6 +2,7 @@
 
 using System;
 using System.Reflection;
+using DSSLogger;
 
 #endregion
 

@@ -1,0 +1,30 @@
+using System;
+
+namespace DSS.App.FileDownloader
+{
+    /// <summary>
+    /// プロパティのカテゴリを Glossary の ID で指定する属性
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ResourceCategoryAttribute : Attribute
+    {
+        private readonly int glossaryID;
+
+        /// <summary>
+        /// 初期化する。
+        /// </summary>
+        /// <param name="glossaryID">Glossary の文字列 ID</param>
+        public ResourceCategoryAttribute(int glossaryID)
+        {
+            this.glossaryID = glossaryID;
+        }
+
+        /// <summary>
+        /// Glossary の文字列 ID
+        /// </summary>
+        public int GlossaryID
+        {
+            get { return glossaryID; }
+        }
+    }
+}
