@@ -37,7 +37,7 @@ namespace DSS.App.FileDownloader
         /// <summary>
         /// 標準フォルダの置き場所（Config.xml の標準値と同じ）。
         /// </summary>
-        private const string DefaultRootFolderPath = @"[MyDocument]\Dictation\";
+        private const string DefaultRootFolderPath = @"[MyDocument]\";
 
         private FolderType type;
         private string folderPath;
