@@ -62,7 +62,7 @@ namespace DSS.App.FileDownloader
             DictationTrayFolder folder = this.file.DestinationFolder;
             return (this.file.FileFormat != DssFileFormat.Invalid) &&
                 (folder.TargetFormat != DssFileFormat.Invalid) &&
-                (GetFileFormat(folder.TargetFormatAttribute) == folder.TargetFormat);
+                (AudioFormatInformationConverter.GetFileFormat(AudioFormatInformationConverter.GetFileFormatString(folder.TargetFormatAttribute)) == folder.TargetFormat);
         }
 
         /// <summary>
@@ -84,36 +84,6 @@ namespace DSS.App.FileDownloader
             }
 
             return outputFilePath;
-        }
-
-        /// <summary>
-        /// フォーマット属性からファイルフォーマットを取得します。
-        /// </summary>
-        /// <param name="attribute">フォーマット属性。</param>
-        /// <returns>ファイルフォーマット。属性が不明な場合はInvalid。</returns>
-        private static DssFileFormat GetFileFormat(DictationFile.FormatAttribute attribute)
-        {
-            if (attribute >= DictationFile.FormatAttribute.WMA8kbps800kHzMonoCBR)
-            {
-                return DssFileFormat.Wma;
-            }
-
-            if (attribute >= DictationFile.FormatAttribute.DSSPro63kbps8kHzMonoLP)
-            {
-                return DssFileFormat.DssPro;
-            }
-
-            if (attribute >= DictationFile.FormatAttribute.DSS63kbps8kHzMonoLP)
-            {
-                return DssFileFormat.Dss;
-            }
-
-            if (attribute >= DictationFile.FormatAttribute.PCM4410kHz16bitStereo)
-            {
-                return DssFileFormat.Wave;
-            }
-
-            return DssFileFormat.Invalid;
         }
     }
 }
