@@ -45,6 +45,17 @@ namespace DSS.App.FileDownloader.Tests
             doc.SelectSingleNode("/Config/AdvancedDownload/RoutingRuleList").AppendChild(rule);
         }
 
+        /// <summary>Adds sub folder "Sub1" (a copy of the custom folder's settings) inside the custom folder.</summary>
+        private static XmlElement AddSubFolder(ConfigXml config)
+        {
+            XmlNode custom = config.ConfigXmlDoc.SelectSingleNode("//CustomFolder");
+            XmlElement sub = config.ConfigXmlDoc.CreateElement("SubFolder");
+            sub.InnerXml = custom.InnerXml;
+            sub["ID"].InnerText = "Sub1";
+            custom.AppendChild(sub);
+            return sub;
+        }
+
         [Fact]
         public void FirstStartCopiesTheInstalledDefault()
         {
@@ -164,12 +175,7 @@ namespace DSS.App.FileDownloader.Tests
             using (Sandbox sandbox = new Sandbox())
             {
                 ConfigXml config = CreateConfig(sandbox);
-                XmlNode custom = config.ConfigXmlDoc.SelectSingleNode("//CustomFolder");
-                XmlElement sub = config.ConfigXmlDoc.CreateElement("SubFolder");
-                sub.InnerXml = custom.InnerXml;
-                sub["ID"].InnerText = "Sub1";
-                sub["Path"].InnerText = sandbox.Combine("dl", "Custom1", "Sub1");
-                custom.AppendChild(sub);
+                AddSubFolder(config)["Path"].InnerText = sandbox.Combine("dl", "Custom1", "Sub1");
                 config.EnablesAdvancedDownload = true;
                 config.AdvancedDownloadRoutingRule = ConfigXml.RoutingRule.SpecifiedFolder;
                 config.AdvancedDownlaodSpecificFolderID = specifiedID;
@@ -254,11 +260,7 @@ namespace DSS.App.FileDownloader.Tests
             using (Sandbox sandbox = new Sandbox())
             {
                 ConfigXml config = CreateConfig(sandbox);
-                XmlNode custom = config.ConfigXmlDoc.SelectSingleNode("//CustomFolder");
-                XmlElement subNode = config.ConfigXmlDoc.CreateElement("SubFolder");
-                subNode.InnerXml = custom.InnerXml;
-                subNode["ID"].InnerText = "Sub1";
-                custom.AppendChild(subNode);
+                AddSubFolder(config);
                 DownloadFolder folderA = config.GetDownloadFolderList()[0];
                 DownloadFolderProperty property = new DownloadFolderProperty(folderA);
                 property.FormatConversion.FormatConversionEnabled = PropertyBase.YesNo.Yes;
