@@ -317,14 +317,11 @@ namespace DSS.App.FileDownloader
         public static string GetFolderPathWithMyDocumentReplacer(string folderPath)
         {
             string completeFolderPath = folderPath;
-            // The placeholder is replaced wherever it occurs, not only at the start; for example
-            // "[MyDocument]\Dictation" becomes "<Documents folder>\Dictation". Passing null
-            // throws.
-            if (completeFolderPath.IndexOf(MyDocumentReplacer) != -1)
+            if (completeFolderPath.StartsWith(MyDocumentReplacer, StringComparison.Ordinal))
             {
                 //プリフィックスが文字置換文字を含む場合は置換する。
                 string myDocumentFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                completeFolderPath = completeFolderPath.Replace(MyDocumentReplacer, myDocumentFolderPath);
+                completeFolderPath = myDocumentFolderPath + completeFolderPath.Substring(MyDocumentReplacer.Length);
 
             }
             return completeFolderPath;

@@ -446,8 +446,7 @@ namespace DSS.App.FileDownloader
                 DebugLogWritter.Error(MethodBase.GetCurrentMethod(), "DssHeaderException", ex);
             }
 
-            // An unknown format from the header falls back to the extension; ".wav" is absent from
-            // that map, so a plain WAV stays Invalid here.
+            // An unknown format from the header falls back to the extension.
             if (this.fileFormat == DssFileFormat.Invalid)
             {
                 this.fileFormat = this.GetFileFormatFromExtension(filePath);
@@ -1841,6 +1840,7 @@ namespace DSS.App.FileDownloader
                     break;
 
                 //wav
+                case ".wav":
                 case ".$wav":
                     kind = DssFileFormat.Wave;
                     break;

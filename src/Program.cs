@@ -3,7 +3,9 @@ namespace DSS.App.FileDownloader
     using System;
     using System.IO;
     using System.Linq;
+    using System.Reflection;
     using System.Windows.Forms;
+    using DSSLogger;
     using GlossaryLibrary;
 
     /// <summary>
@@ -17,7 +19,7 @@ namespace DSS.App.FileDownloader
         /// <param name="args">なし、またはデバイスのフォルダパス。</param>
         /// <returns>すべてのファイルをコピーした場合は0。</returns>
         [STAThread]
-        private static int Main(string[] args)
+        internal static int Main(string[] args)
         {
             Application.EnableVisualStyles();
             if (args.Length == 0)
@@ -46,9 +48,19 @@ namespace DSS.App.FileDownloader
                     }
 
                     DictationFile file = new DictationFile(Path.GetFileName(filePath), folder);
-                    DictationFile.OperationResult result = Download(file, AskDecryptionPassword, InformDecryptionFailed);
+                    object result;
+                    try
+                    {
+                        result = Download(file, AskDecryptionPassword, InformDecryptionFailed);
+                    }
+                    catch (Exception ex)
+                    {
+                        DebugLogWritter.Error(MethodBase.GetCurrentMethod(), "file=[{0}]", filePath, ex);
+                        result = ex.GetType().Name + ": " + ex.Message;
+                    }
+
                     Console.WriteLine("{0}\t{1}\t{2}", filePath, file.DestinationFolderPath, result);
-                    copiedAll &= (result == DictationFile.OperationResult.Success);
+                    copiedAll &= DictationFile.OperationResult.Success.Equals(result);
                 }
             }
 

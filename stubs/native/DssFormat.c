@@ -1,14 +1,15 @@
 /* Stand-in for DssFormat.dll, the DSS codec library: #71 DssDecryptTestW, DssEncryptFileW and
  * DssConvertFileW on the stand-in header (README: version 2 .dss 1024 bytes, version 3 .ds2
- * 1536 bytes, version 0 "enc" 1024 bytes wrapping a non-DSS file) and RIFF/WAVE files.
- * Encryption XORs the payload with a keystream from the password; no real audio coding. */
+ * 1536 bytes, version 0 "enc" 1024 bytes wrapping a non-DSS file) and RIFF/WAVE files; a WMA
+ * target is an ASF header object recording the rate, channels and bit rate. Encryption XORs the
+ * payload with a keystream from the password; no real audio coding. */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 
 enum { Success, Error, InvalidPassword, NotEncrypted, NotSupported };   /* DssHeaderResult */
-enum { Dss = 1, DssPro = 2, Wave = 4 };                                  /* DssFileFormat */
+enum { Dss = 1, DssPro = 2, Wma = 3, Wave = 4 };                                  /* DssFileFormat */
 enum { LENGTH = 0x110, ENCRYPTION = 0x117, FORMAT = 0x118, ATTRIBUTE = 0x119, CHECK = 0x120, CHECK_SIZE = 16 };
 
 typedef struct { uint8_t *data; long size; } Buffer;
@@ -186,6 +187,18 @@ int DssConvertFileW(const uint16_t *source, const uint16_t *dest, const uint16_t
         put16(head + 20, 1); put16(head + 22, channels); put32(head + 24, rate);
         put32(head + 28, rate * channels * 2); put16(head + 32, channels * 2); put16(head + 34, 16);
         memcpy(head + 36, "data", 4); put32(head + 40, payloadSize);
+    } else if (targetFormat == Wma && formatAttribute >= 20 && formatAttribute <= 28) {
+        /* An ASF header object (GUID, size, no sub-objects) holding a WAVEFORMATEX for the
+         * attribute (WMA8kbps800kHzMonoCBR .. WMA64kbps4410kHzMonoCBR: rate, channels, kbps). */
+        static const uint32_t wma[][3] = { { 8000, 1, 8 }, { 22050, 1, 16 }, { 44100, 1, 32 }, { 44100, 1, 48 },
+            { 8000, 2, 12 }, { 22050, 2, 32 }, { 44100, 2, 64 }, { 44100, 2, 128 }, { 44100, 1, 64 } };
+        static const uint8_t asf[16] = { 0x30, 0x26, 0xB2, 0x75, 0x8E, 0x66, 0xCF, 0x11, 0xA6, 0xD9, 0x00, 0xAA, 0x00, 0x62, 0xCE, 0x6C };
+        const uint32_t *w = wma[formatAttribute - 20];
+        headSize = 48;
+        memcpy(head, asf, 16); put32(head + 16, headSize);
+        head[28] = 1; head[29] = 2;
+        put16(head + 30, 0x161); put16(head + 32, w[1]); put32(head + 34, w[0]);
+        put32(head + 38, w[2] * 1000 / 8); put16(head + 42, w[1] * 2); put16(head + 44, 16);
     } else {
         free(b.data);
         return NotSupported;
