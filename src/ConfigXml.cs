@@ -124,7 +124,6 @@ namespace DSS.App.FileDownloader
         public string TempFolderPath
         {
             get { return GetFolderPathWithMyDocumentReplacer(GetSingleNodeText(TempFolderPathXPath)); }
-            set { SetSingleNodeText(TempFolderPathXPath, value); }
         }
 
         /// <summary>
@@ -133,7 +132,6 @@ namespace DSS.App.FileDownloader
         public string OfflineFolderPath
         {
             get { return GetFolderPathWithMyDocumentReplacer(GetSingleNodeText(OfflineFolderPathXPath)); }
-            set { SetSingleNodeText(OfflineFolderPathXPath, value); }
         }
 
         /// <summary>
@@ -142,7 +140,6 @@ namespace DSS.App.FileDownloader
         public bool EnablesAdvancedDownload
         {
             get { return IsTrueFromSingleNode(AdvancedDownloadEnabledXPath); }
-            set { SetSingleNodeText(AdvancedDownloadEnabledXPath, value); }
         }
 
         /// <summary>
@@ -151,7 +148,6 @@ namespace DSS.App.FileDownloader
         public RoutingRule AdvancedDownloadRoutingRule
         {
             get { return (RoutingRule)Enum.Parse(typeof(RoutingRule), GetSingleNodeText(AdvancedDownloadRoutingRuleXPath)); }
-            set { SetSingleNodeText(AdvancedDownloadRoutingRuleXPath, value.ToString()); }
         }
 
         /// <summary>
@@ -160,7 +156,6 @@ namespace DSS.App.FileDownloader
         public string AdvancedDownlaodSpecificFolderID
         {
             get { return GetSingleNodeText(AdvancedDownloadSpecificFolderIDXPath); }
-            set { SetSingleNodeText(AdvancedDownloadSpecificFolderIDXPath, value); }
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ namespace DSS.App.FileDownloader
         private ConfigXml configXml;
         private FolderInfoXml folderInfo;
 
-        private string folderID = string.Empty;
         private bool enablesFolder;
         private string aliasFolderName = string.Empty;
         private bool enablesFolderNameSynchronized;
@@ -25,13 +24,6 @@ namespace DSS.App.FileDownloader
         private bool deletesOriginalFileInFormatConversion;
 
         #region プロパティ
-
-        /// <summary>フォルダ ID。</summary>
-        public string FolderID
-        {
-            get { return folderID; }
-            set { folderID = value; }
-        }
 
         /// <summary>フォルダの有効・無効。</summary>
         public bool EnablesFolder
@@ -205,7 +197,6 @@ namespace DSS.App.FileDownloader
         /// </summary>
         protected void ReadFolderInfo()
         {
-            folderID = folderInfo.ID;
             FolderPath = ConfigXmlBase.GetFolderPathWithMyDocumentReplacer(folderInfo.Path);
             enablesFolder = folderInfo.Enabled;
             aliasFolderName = folderInfo.Name;

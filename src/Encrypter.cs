@@ -1,6 +1,5 @@
 namespace DSS.App.FileDownloader
 {
-    using System;
     using System.IO;
     using System.Reflection;
     using System.Runtime.InteropServices;
@@ -63,14 +62,6 @@ namespace DSS.App.FileDownloader
             // The encrypted file keeps the source's last write time, the recording time of a file
             // without a header (DictationFile's duplicate check).
             File.SetLastWriteTime(encryptedFilePath, File.GetLastWriteTime(sourceFilePath));
-
-            // Encrypting a file onto itself replaces it: when the extension changed, the
-            // unencrypted file under the old name goes.
-            if ((sourceFilePath == destinationFilePath) &&
-                (string.Equals(Path.GetExtension(encryptedFilePath), Path.GetExtension(sourceFilePath), StringComparison.OrdinalIgnoreCase) == false))
-            {
-                File.Delete(sourceFilePath);
-            }
 
             return encryptedFilePath;
         }

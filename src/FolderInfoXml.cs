@@ -55,14 +55,6 @@ namespace DSS.App.FileDownloader
         }
 
         /// <summary>
-        /// フォルダ ID。
-        /// </summary>
-        public string ID
-        {
-            get { return GetSingleNodeText(ChildXPath(IDElement)); }
-        }
-
-        /// <summary>
         /// フォルダ種別（ノード名のフォルダ種別見出しから）。
         /// </summary>
         public DictationFolder.FolderType Type

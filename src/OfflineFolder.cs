@@ -11,16 +11,10 @@ namespace DSS.App.FileDownloader
         /// </summary>
         /// <param name="type">フォルダ種別</param>
         /// <param name="path">オフライン フォルダのパス</param>
-        /// <param name="previous">元のダウンロード先（null の場合は既定の設定）</param>
+        /// <param name="previous">元のダウンロード先</param>
         public OfflineFolder(FolderType type, string path, DictationTrayFolder previous)
             : base(type, path)
         {
-            if (previous == null)
-            {
-                return;
-            }
-
-            FolderID = previous.FolderID;
             EnablesFolder = previous.EnablesFolder;
             AliasFolderName = previous.AliasFolderName;
             EnablesFolderNameSynchronized = previous.EnablesFolderNameSynchronized;

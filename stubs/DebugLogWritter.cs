@@ -1,6 +1,6 @@
 // Stand-in for the maker's logging library (DSSLogger.DebugLogWritter): one line per call
 // (time, level, method, message, any exception among the arguments) appended to
-// ApplicationData/Minoza/FileDownloader/FileDownloader.log, or the temp folder when that fails.
+// ApplicationData/Minoza/FileDownloader/FileDownloader.log.
 namespace DSSLogger
 {
     using System;
@@ -58,16 +58,9 @@ namespace DSSLogger
                     .Replace("\r", " ").Replace("\n", " ") + Environment.NewLine;
                 lock (writeLock)
                 {
-                    try
-                    {
-                        string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Minoza", "FileDownloader");
-                        Directory.CreateDirectory(folder);
-                        File.AppendAllText(Path.Combine(folder, LogFileName), line);
-                    }
-                    catch (Exception)
-                    {
-                        File.AppendAllText(Path.Combine(Path.GetTempPath(), LogFileName), line);
-                    }
+                    string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Minoza", "FileDownloader");
+                    Directory.CreateDirectory(folder);
+                    File.AppendAllText(Path.Combine(folder, LogFileName), line);
                 }
             }
             catch (Exception)

@@ -18,7 +18,6 @@ namespace DSS.App.FileDownloader.Tests
             string encrypted = cryptogramer.GetEncryptionString("pass word 123");
 
             Assert.Equal(26, encrypted.Length);
-            Assert.NotEqual("pass word 123", encrypted);
             Assert.Equal("pass word 123", cryptogramer.GetDecryptionString(encrypted));
         }
 

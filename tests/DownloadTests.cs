@@ -24,12 +24,7 @@ namespace DSS.App.FileDownloader.Tests
         private static ConfigXml CreateConfig(Sandbox sandbox, string separator, params ConfigXml.RenameFormat[] rename)
         {
             ConfigXml config = new ConfigXml(true);
-            foreach (DictationTrayFolder folder in config.GetAllFolderList())
-            {
-                config.CreateFolderInfoXml(folder.FolderID).Path = sandbox.Combine("pc", folder.FolderID);
-            }
-            config.TempFolderPath = sandbox.Combine("pc", "Temp");
-            config.OfflineFolderPath = sandbox.Combine("offline");
+            config.MoveFolders(sandbox.Combine("pc"), sandbox.Combine("pc", "Temp"), sandbox.Combine("offline"));
             config.ConfigXmlDoc.SelectSingleNode("/Config/Rename/Separator").InnerText = separator;
             foreach (ConfigXml.RenameFormat format in rename)
             {
@@ -172,28 +167,30 @@ namespace DSS.App.FileDownloader.Tests
             }
         }
 
+        /// <summary>The converted file starts with its container's mark (RIFF, or the ASF header GUID) and records the attribute's channels and rate.</summary>
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void ConversionLeavesTheConvertedFileAndTheOriginalUnlessDeleted(bool deleteOriginal)
+        [InlineData(false, DssFileFormat.Wave, DictationFile.FormatAttribute.PCM800kHz16bitMono, "JOHN_12.wav", 0x46464952u, 22, 8000)]
+        [InlineData(true, DssFileFormat.Wave, DictationFile.FormatAttribute.PCM800kHz16bitMono, "JOHN_12.wav", 0x46464952u, 22, 8000)]
+        [InlineData(true, DssFileFormat.Wma, DictationFile.FormatAttribute.WMA16kbps2205kHzMonoCBR, "JOHN_12.wma", 0x75B22630u, 32, 22050)]
+        public void ConversionLeavesTheConvertedFileAndTheOriginalUnlessDeleted(bool deleteOriginal, DssFileFormat target, DictationFile.FormatAttribute attribute, string converted, uint mark, int channelsOffset, int rate)
         {
             using (Sandbox sandbox = new Sandbox())
             {
                 Update(CreateConfig(sandbox), "FolderA", folder =>
                 {
                     folder.FormatConversion = true;
-                    folder.TargetFormat = DssFileFormat.Wave;
-                    folder.FormatAttribute = DictationFile.FormatAttribute.PCM800kHz16bitMono;
+                    folder.TargetFormat = target;
+                    folder.FormatAttribute = attribute;
                     folder.DeletesOriginal = deleteOriginal;
                 });
 
                 Assert.Equal(DictationFile.OperationResult.Success, Download(Record(sandbox, "DSS_FLDA", "DS000001.DSS")));
 
-                Assert.Equal(deleteOriginal ? new[] { "JOHN_12.wav" } : new[] { "JOHN_12.DSS", "JOHN_12.wav" }, Landed(sandbox, "FolderA"));
-                byte[] wave = File.ReadAllBytes(sandbox.Combine("pc", "FolderA", "JOHN_12.wav"));
-                Assert.Equal("RIFF", Encoding.ASCII.GetString(wave, 0, 4));
-                Assert.Equal(8000, BitConverter.ToInt32(wave, 24));
-                Assert.Equal(1, BitConverter.ToInt16(wave, 22));
+                Assert.Equal(deleteOriginal ? new[] { converted } : new[] { "JOHN_12.DSS", converted }, Landed(sandbox, "FolderA"));
+                byte[] bytes = File.ReadAllBytes(sandbox.Combine("pc", "FolderA", converted));
+                Assert.Equal(mark, BitConverter.ToUInt32(bytes, 0));
+                Assert.Equal(rate, BitConverter.ToInt32(bytes, channelsOffset + 2));
+                Assert.Equal(1, BitConverter.ToInt16(bytes, channelsOffset));
                 Assert.Empty(Directory.GetFileSystemEntries(sandbox.Combine("pc", "Temp")));
             }
         }
@@ -280,6 +277,34 @@ namespace DSS.App.FileDownloader.Tests
                 byte[] wave = File.ReadAllBytes(sandbox.Combine("pc", "FolderB", "MARY_13.wav"));
                 Assert.Equal("payload of DS000002.ds2", Encoding.ASCII.GetString(wave, 44, wave.Length - 44));
                 Assert.Empty(Directory.GetFileSystemEntries(sandbox.Combine("pc", "Temp")));
+            }
+        }
+
+        /// <summary>
+        /// The start's download of a device folder: an empty WAV in an encrypting folder is wrapped and encrypted, and a file
+        /// whose folder cannot be made (Folder B's path is a plain file) does not stop the run; the "not moved" dialog shows.
+        /// </summary>
+        [Fact]
+        public void OneFileThatFailsDoesNotStopTheRun()
+        {
+            using (Sandbox sandbox = new Sandbox())
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                Update(CreateConfig(sandbox), "FolderA", folder =>
+                {
+                    folder.Encryption = true;
+                    folder.Password = "secret";
+                });
+                File.WriteAllText(sandbox.Combine("pc", "FolderB"), "not a folder");
+                Record(sandbox, "DSS_FLDA", "A1.DSS");
+                File.WriteAllBytes(sandbox.Combine("device", "DSS_FLDA", "A0.WAV"), new byte[0]);
+                Record(sandbox, "DSS_FLDB", "B1.DSS");
+                timer.Tick += (sender, e) => Application.OpenForms.OfType<MoveFinishMessageDialog>().ToList().ForEach(dialog => dialog.Close());
+                timer.Start();
+
+                Assert.Equal(1, Program.Main(new[] { sandbox.Combine("device") }));
+
+                Assert.Equal(new[] { "#_#.$wav", "JOHN_12.$dss" }, Landed(sandbox, "FolderA"));
             }
         }
 

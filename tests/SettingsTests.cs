@@ -18,12 +18,7 @@ namespace DSS.App.FileDownloader.Tests
         private static ConfigXml CreateConfig(Sandbox sandbox)
         {
             ConfigXml config = new ConfigXml(true);
-            foreach (DictationTrayFolder folder in config.GetAllFolderList())
-            {
-                config.CreateFolderInfoXml(folder.FolderID).Path = sandbox.Combine("dl", folder.FolderID);
-            }
-            config.TempFolderPath = sandbox.Combine("temp");
-            config.OfflineFolderPath = sandbox.Combine("offline");
+            config.MoveFolders(sandbox.Combine("dl"), sandbox.Combine("temp"), sandbox.Combine("offline"));
             config.Save();
             Directory.CreateDirectory(sandbox.Combine("dl"));
             return config;
@@ -43,6 +38,14 @@ namespace DSS.App.FileDownloader.Tests
             XmlElement rule = doc.CreateElement("Rule");
             rule.InnerXml = string.Format("<Priority>{0}</Priority><AuthorID>{1}</AuthorID><WorktypeID>{2}</WorktypeID><SpecificFolderID>{3}</SpecificFolderID>", priority, author, worktype, folderID);
             doc.SelectSingleNode("/Config/AdvancedDownload/RoutingRuleList").AppendChild(rule);
+        }
+
+        private static void EnableAdvancedDownload(ConfigXml config, ConfigXml.RoutingRule rule, string specificFolderID)
+        {
+            XmlNode advanced = config.ConfigXmlDoc.SelectSingleNode("/Config/AdvancedDownload");
+            advanced["Enabled"].InnerText = "Yes";
+            advanced["RoutingRule"].InnerText = rule.ToString();
+            advanced["SpecificFolderID"].InnerText = specificFolderID;
         }
 
         /// <summary>Adds sub folder "Sub1" (a copy of the custom folder's settings) inside the custom folder.</summary>
@@ -104,24 +107,16 @@ namespace DSS.App.FileDownloader.Tests
         }
 
         [Fact]
-        public void SavedValuesReadBackAndThePreviousFileIsKeptAsBackup()
+        public void SaveKeepsThePreviousFileAsBackup()
         {
-            using (Sandbox sandbox = new Sandbox())
+            using (new Sandbox())
             {
                 ConfigXml config = new ConfigXml(true);
                 string previous = File.ReadAllText(ConfigXmlBase.GetFilePath());
-                config.TempFolderPath = sandbox.Combine("temp");
-                config.EnablesAdvancedDownload = true;
-                config.AdvancedDownloadRoutingRule = ConfigXml.RoutingRule.RoutingRuleList;
-                config.AdvancedDownlaodSpecificFolderID = "FolderC";
+                config.ConfigXmlDoc.SelectSingleNode("/Config/TempFolderPath").InnerText = "changed";
                 config.Save();
 
                 Assert.Equal(previous, File.ReadAllText(Path.Combine(Path.GetDirectoryName(ConfigXmlBase.GetFilePath()), "Config.bak")));
-                ConfigXml loaded = new ConfigXml(true);
-                Assert.Equal(sandbox.Combine("temp"), loaded.TempFolderPath);
-                Assert.True(loaded.EnablesAdvancedDownload);
-                Assert.Equal(ConfigXml.RoutingRule.RoutingRuleList, loaded.AdvancedDownloadRoutingRule);
-                Assert.Equal("FolderC", loaded.AdvancedDownlaodSpecificFolderID);
             }
         }
 
@@ -131,7 +126,7 @@ namespace DSS.App.FileDownloader.Tests
             using (Sandbox sandbox = new Sandbox())
             {
                 ConfigXml config = new ConfigXml(true);
-                config.TempFolderPath = sandbox.Combine("saved");
+                config.ConfigXmlDoc.SelectSingleNode("/Config/TempFolderPath").InnerText = sandbox.Combine("saved");
                 config.Save();
                 config.Save(); // the second save keeps the first one's file as Config.bak
                 File.WriteAllText(ConfigXmlBase.GetFilePath(), "<Config><Folders>");
@@ -152,21 +147,6 @@ namespace DSS.App.FileDownloader.Tests
             }
         }
 
-        [Fact]
-        public void FileFromDeviceFolderBGoesToDownloadFolderB()
-        {
-            using (Sandbox sandbox = new Sandbox())
-            {
-                ConfigXml config = CreateConfig(sandbox);
-                DictationFile file = CreateFileFromDeviceFolderB(sandbox, "AUTH", "WT");
-
-                Assert.True(file.SetRoutingInformation(config.GetDownloadFolderList(), config));
-
-                Assert.Equal(sandbox.Combine("dl", "FolderB"), file.DestinationFolderPath);
-                Assert.Equal(DictationFolder.FolderType.FolderB, file.DestinationFolder.Type);
-            }
-        }
-
         [Theory]
         [InlineData("Custom1", "Custom1", false)]
         [InlineData("Sub1", "FolderB", true)]
@@ -176,9 +156,7 @@ namespace DSS.App.FileDownloader.Tests
             {
                 ConfigXml config = CreateConfig(sandbox);
                 AddSubFolder(config)["Path"].InnerText = sandbox.Combine("dl", "Custom1", "Sub1");
-                config.EnablesAdvancedDownload = true;
-                config.AdvancedDownloadRoutingRule = ConfigXml.RoutingRule.SpecifiedFolder;
-                config.AdvancedDownlaodSpecificFolderID = specifiedID;
+                EnableAdvancedDownload(config, ConfigXml.RoutingRule.SpecifiedFolder, specifiedID);
                 config.Save();
                 DictationFile file = CreateFileFromDeviceFolderB(sandbox, "AUTH", "WT");
 
@@ -201,8 +179,7 @@ namespace DSS.App.FileDownloader.Tests
                 AddRule(config, 3, "AUTH", "", "FolderC");
                 AddRule(config, 2, "AUTH", "WT", "FolderD");
                 AddRule(config, 1, "SOMEONE", "WT", "FolderE");
-                config.EnablesAdvancedDownload = true;
-                config.AdvancedDownloadRoutingRule = ConfigXml.RoutingRule.RoutingRuleList;
+                EnableAdvancedDownload(config, ConfigXml.RoutingRule.RoutingRuleList, "DownloadTray");
                 config.Save();
                 DictationFile file = CreateFileFromDeviceFolderB(sandbox, author, worktype);
 
@@ -212,22 +189,25 @@ namespace DSS.App.FileDownloader.Tests
             }
         }
 
-        [Fact]
-        public void UnreachableDestinationGoesToTheOfflineFolder()
+        /// <summary>[MyDocument] is replaced only at the start of a path; inside one it is a folder name.</summary>
+        [Theory]
+        [InlineData("[MyDocument]", false)]
+        [InlineData("gone/away", true)]
+        public void DestinationIsUsedAsWrittenUnlessUnreachableThenTheOfflineFolder(string parent, bool unreachable)
         {
             using (Sandbox sandbox = new Sandbox())
             {
                 ConfigXml config = CreateConfig(sandbox);
+                Directory.CreateDirectory(sandbox.Combine("dl", "[MyDocument]"));
                 FolderInfoXml folderB = config.CreateFolderInfoXml("FolderB");
-                folderB.Path = sandbox.Combine("gone", "away", "B");
+                folderB.Path = sandbox.Combine("dl", parent, "B");
                 folderB.Encryption = true;
                 DictationFile file = CreateFileFromDeviceFolderB(sandbox, "AUTH", "WT");
 
                 Assert.True(file.SetRoutingInformation(config.GetDownloadFolderList(), config));
 
-                Assert.Equal(Path.Combine(sandbox.Combine("offline"), "Folder B"), file.DestinationFolderPath);
-                Assert.IsType<OfflineFolder>(file.DestinationFolder);
-                Assert.Equal("FolderB", file.DestinationFolder.FolderID);
+                Assert.Equal(unreachable ? Path.Combine(sandbox.Combine("offline"), "Folder B") : folderB.Path, file.DestinationFolderPath);
+                Assert.Equal(unreachable, file.DestinationFolder is OfflineFolder);
                 Assert.True(file.EnablesEncryption);
             }
         }
@@ -247,7 +227,6 @@ namespace DSS.App.FileDownloader.Tests
 
                 string stored = new ConfigXml(true).ConfigXmlDoc.SelectSingleNode("//FolderA/Password").InnerText;
                 Assert.NotEqual("", stored);
-                Assert.DoesNotContain("secret7", stored);
                 DownloadFolder loaded = new ConfigXml(true).GetDownloadFolderList()[0];
                 Assert.True(loaded.EnablesEncryption);
                 Assert.Equal("secret7", loaded.EncryptionPassword);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Xml;
 using Xunit;
 
 // The program keeps its settings in one per-user file, so the tests run one at a time.
@@ -37,6 +38,20 @@ namespace DSS.App.FileDownloader.Tests
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
             try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+    }
+
+    public static class ConfigEdit
+    {
+        /// <summary>Puts every folder of the settings at folderRoot\&lt;folder ID&gt; and sets the temp and offline folders.</summary>
+        public static void MoveFolders(this ConfigXml config, string folderRoot, string tempFolderPath, string offlineFolderPath)
+        {
+            foreach (XmlNode id in config.ConfigXmlDoc.SelectNodes("/Config/Folders//ID"))
+            {
+                config.CreateFolderInfoXml(id.InnerText).Path = Path.Combine(folderRoot, id.InnerText);
+            }
+            config.ConfigXmlDoc.SelectSingleNode("/Config/TempFolderPath").InnerText = tempFolderPath;
+            config.ConfigXmlDoc.SelectSingleNode("/Config/OfflineFolderPath").InnerText = offlineFolderPath;
         }
     }
 
