@@ -321,6 +321,7 @@ namespace DSS.App.FileDownloader
             autoDownload = BoolToYesNo(folder.EnablesAutoDownload);
             // フォーマット変換プロパティ
             formatConversion = new FormatConversionProperty();
+            formatConversion.EnablesParent = folder.EnablesFolder;
             formatConversion.FormatConversionEnabled = BoolToYesNo(folder.EnablesFormatConvert);
             formatConversion.TargetFormatValue = folder.TargetFormat;
             formatConversion.FormatAttributeValue = folder.TargetFormatAttribute;

@@ -42,7 +42,8 @@ namespace DSS.App.FileDownloader
         #endregion
 
         /// <summary>
-        /// Never changes from true after construction, since no setter is shown.
+        /// False while the parent (the folder) is disabled: DictationFolderProperty sets it on its
+        /// FormatConversion page when it builds it, which locks every row of that page.
         /// </summary>
         private bool enablesParent = true;
 
@@ -53,6 +54,7 @@ namespace DSS.App.FileDownloader
         public bool EnablesParent
         {
             get { return enablesParent; }
+            set { enablesParent = value; }
         }
 
         private bool readOnlyValue;

@@ -26,7 +26,10 @@ namespace DSS.App.FileDownloader
                 // Path is taken to end with the current name, so trimming base.Name.Length
                 // characters leaves the parent path that the new name is checked against. A value
                 // of null throws here, and a Path shorter than the name makes Substring throw.
-                base.Name = FolderNameAndPathChecker.GetAdjustedFolderName(value.ToString(), base.Name, this.Path.Substring(0, this.Path.Length - base.Name.Length), this.Folder.Type);
+                string parentPath = this.Path.Substring(0, this.Path.Length - base.Name.Length);
+                base.Name = FolderNameAndPathChecker.GetAdjustedFolderName(value.ToString(), base.Name, parentPath, this.Folder.Type);
+                // パスも新しい名前に合わせる（次の名前変更と Path の表示のため）。
+                this.PathDirect = parentPath + base.Name;
             }
         }
 

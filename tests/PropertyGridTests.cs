@@ -64,6 +64,22 @@ namespace DSS.App.FileDownloader.Tests
             return parent.Controls.OfType<T>().First();
         }
 
+        /// <summary>Adds sub folder "Sub1", "Letters", inside the custom folder moved to "parent", which holds Letters and Taken.</summary>
+        private static SubFolderProperty AddSubFolder(Sandbox sandbox, ConfigXml config)
+        {
+            XmlNode custom = config.ConfigXmlDoc.SelectSingleNode("//CustomFolder");
+            custom["Path"].InnerText = sandbox.Combine("parent");
+            XmlElement subNode = config.ConfigXmlDoc.CreateElement("SubFolder");
+            subNode.InnerXml = custom.InnerXml;
+            subNode["ID"].InnerText = "Sub1";
+            subNode["Name"].InnerText = "Letters";
+            subNode["Path"].InnerText = sandbox.Combine("parent", "Letters");
+            custom.AppendChild(subNode);
+            Directory.CreateDirectory(sandbox.Combine("parent", "Taken"));
+            Directory.CreateDirectory(sandbox.Combine("parent", "Letters"));
+            return new SubFolderProperty((SubFolder)DictationTrayFolder.CreateInstance(config, config.CreateFolderInfoXml("Sub1")));
+        }
+
         [Fact]
         public void SettingsWindowOpensOnTheTrayAndOkSavesTheEditedFolders()
         {
@@ -150,6 +166,19 @@ namespace DSS.App.FileDownloader.Tests
             }
         }
 
+        [Fact]
+        public void DisabledFolderLocksItsWholeConversionPage()
+        {
+            using (new Sandbox())
+            {
+                ConfigXml config = new ConfigXml(true);
+                config.CreateFolderInfoXml("FolderB").Enabled = false;
+                List<DownloadFolder> folders = config.GetDownloadFolderList();
+                Assert.All(Grid(new DownloadFolderProperty(folders[1]).FormatConversion).Cast<PropertyDescriptor>(), p => Assert.True(p.IsReadOnly, p.Name));
+                Assert.False(Grid(new DownloadFolderProperty(folders[0]).FormatConversion)["FormatConversionEnabled"].IsReadOnly);
+            }
+        }
+
         [Theory]
         [InlineData("DSS", DssFileFormat.DS2, 1)]
         [InlineData("DSS Pro", DssFileFormat.DSP, 2)]
@@ -233,19 +262,8 @@ namespace DSS.App.FileDownloader.Tests
             using (Sandbox sandbox = new Sandbox())
             {
                 ConfigXml config = new ConfigXml(true);
-                XmlNode custom = config.ConfigXmlDoc.SelectSingleNode("//CustomFolder");
-                XmlElement subNode = config.ConfigXmlDoc.CreateElement("SubFolder");
-                subNode.InnerXml = custom.InnerXml;
-                subNode["ID"].InnerText = "Sub1";
-                custom.AppendChild(subNode);
-                FolderInfoXml subInfo = config.CreateFolderInfoXml("Sub1");
-                subInfo.Name = "Letters";
-                subInfo.Path = sandbox.Combine("parent", "Letters");
-                Directory.CreateDirectory(sandbox.Combine("parent", "Taken"));
-                Directory.CreateDirectory(sandbox.Combine("parent", "Letters"));
-
-                CustomFolderProperty customProperty = new CustomFolderProperty((CustomFolder)DictationTrayFolder.CreateInstance(config, config.CreateFolderInfoXml(custom["ID"].InnerText)));
-                SubFolderProperty sub = new SubFolderProperty((SubFolder)DictationTrayFolder.CreateInstance(config, subInfo));
+                SubFolderProperty sub = AddSubFolder(sandbox, config);
+                CustomFolderProperty customProperty = new CustomFolderProperty((CustomFolder)DictationTrayFolder.CreateInstance(config, config.CreateFolderInfoXml("Custom1")));
                 PropertyDescriptor customName = Grid(customProperty)["Name"], subName = Grid(sub)["Name"];
                 Assert.False(customName.IsReadOnly);
 
@@ -263,6 +281,25 @@ namespace DSS.App.FileDownloader.Tests
                 Assert.Equal(0, ErrorBoxes(() => subName.SetValue(sub, " Memos")));
                 Assert.Equal("Memos", sub.Name);
                 Assert.True(Grid(sub)["Path"].IsReadOnly);
+            }
+        }
+
+        [Fact]
+        public void RenamedSubFolderKeepsItsPathAndOkRenamesItOnDisk()
+        {
+            using (Sandbox sandbox = new Sandbox())
+            {
+                ConfigXml config = new ConfigXml(true);
+                SubFolderProperty sub = AddSubFolder(sandbox, config);
+                PropertyDescriptor name = Grid(sub)["Name"];
+                Assert.Equal(1, ErrorBoxes(() => { name.SetValue(sub, "Memos"); name.SetValue(sub, "Taken"); name.SetValue(sub, "Minutes"); }));
+                Assert.Equal(sandbox.Combine("parent", "Minutes"), Grid(sub)["Path"].GetValue(sub));
+
+                sub.Folder.UpdateFromProperty(sub);
+                config.Save();
+                Assert.True(Directory.Exists(sandbox.Combine("parent", "Minutes")));
+                Assert.False(Directory.Exists(sandbox.Combine("parent", "Letters")));
+                Assert.Equal(sandbox.Combine("parent", "Minutes"), new ConfigXml(true).CreateFolderInfoXml("Sub1").Path);
             }
         }
     }
