@@ -9,7 +9,7 @@
 #include <string.h>
 
 enum { Success, Error, InvalidPassword, NotEncrypted, NotSupported };   /* DssHeaderResult */
-enum { Dss = 1, DssPro = 2, Wma = 3, Wave = 4 };                                  /* DssFileFormat */
+enum { Dss = 1, DssPro = 2, Wma = 3, Wave = 4 };                        /* DssFileFormat */
 enum { LENGTH = 0x110, ENCRYPTION = 0x117, FORMAT = 0x118, ATTRIBUTE = 0x119, CHECK = 0x120, CHECK_SIZE = 16 };
 
 typedef struct { uint8_t *data; long size; } Buffer;
