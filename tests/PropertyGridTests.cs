@@ -67,14 +67,10 @@ namespace DSS.App.FileDownloader.Tests
         /// <summary>Adds sub folder "Sub1", "Letters", inside the custom folder moved to "parent", which holds Letters and Taken.</summary>
         private static SubFolderProperty AddSubFolder(Sandbox sandbox, ConfigXml config)
         {
-            XmlNode custom = config.ConfigXmlDoc.SelectSingleNode("//CustomFolder");
-            custom["Path"].InnerText = sandbox.Combine("parent");
-            XmlElement subNode = config.ConfigXmlDoc.CreateElement("SubFolder");
-            subNode.InnerXml = custom.InnerXml;
-            subNode["ID"].InnerText = "Sub1";
+            config.ConfigXmlDoc.SelectSingleNode("//CustomFolder/Path").InnerText = sandbox.Combine("parent");
+            XmlElement subNode = config.AddSubFolder();
             subNode["Name"].InnerText = "Letters";
             subNode["Path"].InnerText = sandbox.Combine("parent", "Letters");
-            custom.AppendChild(subNode);
             Directory.CreateDirectory(sandbox.Combine("parent", "Taken"));
             Directory.CreateDirectory(sandbox.Combine("parent", "Letters"));
             return new SubFolderProperty((SubFolder)DictationTrayFolder.CreateInstance(config, config.CreateFolderInfoXml("Sub1")));

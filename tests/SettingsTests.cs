@@ -48,17 +48,6 @@ namespace DSS.App.FileDownloader.Tests
             advanced["SpecificFolderID"].InnerText = specificFolderID;
         }
 
-        /// <summary>Adds sub folder "Sub1" (a copy of the custom folder's settings) inside the custom folder.</summary>
-        private static XmlElement AddSubFolder(ConfigXml config)
-        {
-            XmlNode custom = config.ConfigXmlDoc.SelectSingleNode("//CustomFolder");
-            XmlElement sub = config.ConfigXmlDoc.CreateElement("SubFolder");
-            sub.InnerXml = custom.InnerXml;
-            sub["ID"].InnerText = "Sub1";
-            custom.AppendChild(sub);
-            return sub;
-        }
-
         [Fact]
         public void FirstStartCopiesTheInstalledDefault()
         {
@@ -155,7 +144,7 @@ namespace DSS.App.FileDownloader.Tests
             using (Sandbox sandbox = new Sandbox())
             {
                 ConfigXml config = CreateConfig(sandbox);
-                AddSubFolder(config)["Path"].InnerText = sandbox.Combine("dl", "Custom1", "Sub1");
+                config.AddSubFolder()["Path"].InnerText = sandbox.Combine("dl", "Custom1", "Sub1");
                 EnableAdvancedDownload(config, ConfigXml.RoutingRule.SpecifiedFolder, specifiedID);
                 config.Save();
                 DictationFile file = CreateFileFromDeviceFolderB(sandbox, "AUTH", "WT");
@@ -239,7 +228,7 @@ namespace DSS.App.FileDownloader.Tests
             using (Sandbox sandbox = new Sandbox())
             {
                 ConfigXml config = CreateConfig(sandbox);
-                AddSubFolder(config);
+                config.AddSubFolder();
                 DownloadFolder folderA = config.GetDownloadFolderList()[0];
                 DownloadFolderProperty property = new DownloadFolderProperty(folderA);
                 property.FormatConversion.FormatConversionEnabled = PropertyBase.YesNo.Yes;

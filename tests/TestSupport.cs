@@ -53,6 +53,17 @@ namespace DSS.App.FileDownloader.Tests
             config.ConfigXmlDoc.SelectSingleNode("/Config/TempFolderPath").InnerText = tempFolderPath;
             config.ConfigXmlDoc.SelectSingleNode("/Config/OfflineFolderPath").InnerText = offlineFolderPath;
         }
+
+        /// <summary>Adds sub folder "Sub1" (a copy of the custom folder's settings) inside the custom folder.</summary>
+        public static XmlElement AddSubFolder(this ConfigXml config)
+        {
+            XmlNode custom = config.ConfigXmlDoc.SelectSingleNode("//CustomFolder");
+            XmlElement sub = config.ConfigXmlDoc.CreateElement("SubFolder");
+            sub.InnerXml = custom.InnerXml;
+            sub["ID"].InnerText = "Sub1";
+            custom.AppendChild(sub);
+            return sub;
+        }
     }
 
     /// <summary>
