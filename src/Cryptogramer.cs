@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text;
 
@@ -38,7 +39,7 @@ namespace DSS.App.FileDownloader
         public string GetEncryptionString(string sourceString)
         {
             byte[] encoded;
-            EncryptWrapper(System.Text.Encoding.ASCII.GetBytes(sourceString), out encoded);
+            EncryptWrapper(System.Text.Encoding.UTF8.GetBytes(sourceString), out encoded);
 
             // このままでは文字コードとして値なしのため変換する
             StringBuilder sb = new StringBuilder();
@@ -63,7 +64,9 @@ namespace DSS.App.FileDownloader
             for (int i = 0; i < sourceString.Length; i += 2)
             {
                 string tempStr = sourceString.Substring(i, 2);
-                encodedStr.Add(Convert.ToByte(tempStr, 16));
+                byte value;
+                if (!byte.TryParse(tempStr, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out value)) return string.Empty;
+                encodedStr.Add(value);
             }
             byte[] encodedBytes = (byte[])encodedStr.ToArray(typeof(byte));
 
@@ -71,12 +74,7 @@ namespace DSS.App.FileDownloader
             DecryptWrapper(encodedBytes, out decoded);
 
             // このままでは文字コードとして値なしのため変換する
-            StringBuilder sb = new StringBuilder();
-            foreach (byte b in decoded)
-            {
-                sb.Append((char)b);
-            }
-            return sb.ToString();
+            return Encoding.UTF8.GetString(decoded);
         }
 
         private bool EncryptWrapper(byte[] byOrg, out byte[] byEncrypted)

@@ -1375,6 +1375,12 @@ namespace DSS.App.FileDownloader
             }
             catch (Exception ex)
             {
+                // An edited copy that fails still empties the temp folder.
+                if (this.tempFolder != null)
+                {
+                    this.tempFolder.Crean();
+                }
+
                 //ファイル編集なしでコピー完了していた場合は
                 //ファイル編集有りのみの処理でエラーになっていても
                 //コピー完了しているので成功とする。
@@ -1529,6 +1535,10 @@ namespace DSS.App.FileDownloader
 
             //ソースをデスソーストフォルダにフォーマット変換してファイル出力
             string destinationFilePath = this.ConvertFormat(tempFilePath, decryptionPassword);
+            if (string.IsNullOrEmpty(destinationFilePath))
+            {
+                return OperationResult.NotOperation;
+            }
 
             // The tray file takes the converted file's own name, which may carry a different
             // extension from the source.

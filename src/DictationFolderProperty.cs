@@ -182,9 +182,12 @@ namespace DSS.App.FileDownloader
             }
             set
             {
-                // Whatever is entered in the grid replaces the real password, including the dummy
-                // text itself if it is submitted unchanged.
-                TruthPassword = value;
+                // Whatever is entered in the grid replaces the real password, except the dummy
+                // text itself submitted unchanged.
+                if (value != DummyPassword)
+                {
+                    TruthPassword = value;
+                }
                 dummyPassword = DummyPassword;
             }
         }
@@ -367,9 +370,8 @@ namespace DSS.App.FileDownloader
                 folderPath = DictationFolder.GetDefaultFolderPath(folder.Type);
                 if (string.IsNullOrEmpty(folderPath))
                 {
-                    // With no default available for this folder type, the command text itself is
-                    // stored as the path.
-                    folderPath = commandOrPath;
+                    // With no default available for this folder type, the previous path is kept.
+                    folderPath = oldPath;
                 }
                 else
                 {

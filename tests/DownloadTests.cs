@@ -195,6 +195,28 @@ namespace DSS.App.FileDownloader.Tests
             }
         }
 
+        /// <summary>A conversion that the converter refuses (a WMA attribute for a WAV target) is skipped; the encryption still runs.</summary>
+        [Fact]
+        public void ConversionThatCannotRunIsSkippedAndTheFileIsStillEncrypted()
+        {
+            using (Sandbox sandbox = new Sandbox())
+            {
+                Update(CreateConfig(sandbox), "FolderA", folder =>
+                {
+                    folder.FormatConversion = true;
+                    folder.TargetFormat = DssFileFormat.Wave;
+                    folder.FormatAttribute = DictationFile.FormatAttribute.WMA16kbps2205kHzMonoCBR;
+                    folder.Encryption = true;
+                    folder.Password = "secret";
+                });
+
+                Assert.Equal(DictationFile.OperationResult.Success, Download(Record(sandbox, "DSS_FLDA", "DS000001.DSS")));
+
+                Assert.Equal(new[] { "JOHN_12.$dss" }, Landed(sandbox, "FolderA"));
+                Assert.Empty(Directory.GetFileSystemEntries(sandbox.Combine("pc", "Temp")));
+            }
+        }
+
         [Fact]
         public void EncryptionWithAPasswordGivesTheEncryptedFileOnly()
         {

@@ -211,6 +211,7 @@ namespace DSS.App.FileDownloader.Tests
                 DownloadFolderProperty property = new DownloadFolderProperty(folderA);
                 property.Encryption = PropertyBase.YesNo.Yes;
                 property.Password = "secret7";
+                property.Password = property.Password;   // the grid commits its placeholder unchanged
                 folderA.UpdateFromProperty(property);
                 config.Save();
 
