@@ -10,7 +10,7 @@ namespace DSS.App.FileDownloader
 	public class DownloadTrayProperty : DictationFolderProperty
 	{
 		#region public property
-		[ResourceCategoryAttribute( 3301 )]
+		[ResourceCategoryAttribute( GlossaryID.FolderSetting )]
 		public override YesNo Enabled
 		{
 			get
@@ -23,7 +23,7 @@ namespace DSS.App.FileDownloader
 			}
 		}
 
-		[ResourceCategoryAttribute( 3301 )]
+		[ResourceCategoryAttribute( GlossaryID.FolderSetting )]
 		[ResourceDescriptionAttribute( 3402 )]
 		public override string Name
 		{
@@ -52,7 +52,7 @@ namespace DSS.App.FileDownloader
 			}
 		}
 		[ResourceDescriptionAttribute( 3405 )]
-		[ResourceCategoryAttribute( 3301 )]
+		[ResourceCategoryAttribute( GlossaryID.FolderSetting )]
 		[TypeConverter( typeof( PathSettingConverter ) )]
 		[Browsable( true )]
 		public override string Path
@@ -69,7 +69,7 @@ namespace DSS.App.FileDownloader
 			}
 		}
 		[ResourceDescriptionAttribute( 3407 )]
-		[ResourceCategoryAttribute( 3301 )]
+		[ResourceCategoryAttribute( GlossaryID.FolderSetting )]
 		public override YesNo Encryption
 		{
 			get
@@ -84,7 +84,7 @@ namespace DSS.App.FileDownloader
 
 		[ResourceDescriptionAttribute( 3410 )]
 		[Browsable( true )]
-		[ResourceCategoryAttribute( 3302 )]
+		[ResourceCategoryAttribute( GlossaryID.FolderAutomation )]
 		public override YesNo AutoDownload
 		{
 			get
@@ -101,7 +101,7 @@ namespace DSS.App.FileDownloader
 		/// The nested conversion settings follow FormatConversionEnabled: when it is No,
 		/// PropertyResourceDescriptor makes its other fields read-only.
 		/// </summary>
-		[ResourceCategoryAttribute( 3302 )]
+		[ResourceCategoryAttribute( GlossaryID.FolderAutomation )]
 		[Browsable( true )]
 		[ResourceDescriptionAttribute( 3412 )]
 		public override FormatConversionProperty FormatConversion

@@ -125,10 +125,10 @@ namespace DSS.App.FileDownloader
 						{
 							switch ( resCategory.GlossaryID )
 							{
-								case 3301:
+								case GlossaryID.FolderSetting:
 									category = CategoryNumber1Text + category;
 									break;
-								case 3302:
+								case GlossaryID.FolderAutomation:
 									category = CategoryNumber2Text + category;
 									break;
 								default:
