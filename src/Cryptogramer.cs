@@ -15,8 +15,8 @@ namespace DSS.App.FileDownloader
         private const int KeySize = 128;
 
         private string hashKey;              // ハッシュキー
-        private byte[] initializationVectorList;   // 初期化ベクトル
-        private byte[] encryptionKeyList;       // 暗号化キー
+        private byte[] initializationVector;   // 初期化ベクトル
+        private byte[] encryptionKey;       // 暗号化キー
         [DllImport("CryptLib.dll", EntryPoint = "#1", CharSet = CharSet.Unicode)]
         private static extern bool Encrypt(byte[] dest, out uint destCount, byte[] source, uint sourceCount, string password);
         [DllImport("CryptLib.dll", EntryPoint = "#2", CharSet = CharSet.Unicode)]
@@ -28,7 +28,7 @@ namespace DSS.App.FileDownloader
         public Cryptogramer()
         {
             hashKey = HashCreatedKey;
-            initializationVectorList = new byte[8] { 0x00, 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07 };
+            initializationVector = new byte[8] { 0x00, 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07 };
         }
 
         /// <summary>
