@@ -295,17 +295,13 @@ namespace DSS.App.FileDownloader
         protected string GetBackupFilePath()
         {
             // The backup sits beside the settings file, so it moves wherever FilePath points.
-            string directory = Path.GetDirectoryName(filePath);
-            string backupFilePath = Path.Combine(directory, BackupFileName);
-            return backupFilePath;
+            return Path.Combine(Path.GetDirectoryName(filePath), BackupFileName);
         }
 
-        #region GetDefaultFolderPath
+        #region GetDefaultFilePath
         private string GetDefaultFilePath()
         {
-            string installFolderPath = RegistryAccesser.GetInstallFolderPath();
-			string defaultFilePath = Path.Combine(installFolderPath, FileName);
-			return defaultFilePath;
+            return Path.Combine(RegistryAccesser.GetInstallFolderPath(), FileName);
         }
 
         #endregion
@@ -475,18 +471,13 @@ namespace DSS.App.FileDownloader
         public static string GetFilePath()
         {
             //ファイル配置パス
-            string directory = Path.Combine(
+            return Path.Combine(
                  new string[]{
                         Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                         SubFolderPath,
                         FileName
                  }
             );
-
-
-            //パスの結合
-            string path = Path.Combine(directory);
-            return path;
         }
 
         #endregion

@@ -397,7 +397,7 @@ namespace DSS.App.FileDownloader
                     this.fileFormat = headerControl.FileFormat;
                     this.qualityDetail = headerControl.QualityDetail;
                     this.isEncryped = (headerControl.EncryptionStatus == DssEncryptStatus.Encrypted);
-                    this.recordingTime = (int)headerControl.RecTimeLength;
+                    this.recordingTime = headerControl.RecTimeLength;
 
                     // If any header field throws, all of the group falls back to file-system
                     // values below, so the times are never half from the header and half from the
@@ -411,8 +411,8 @@ namespace DSS.App.FileDownloader
                             this.isLocked = (headerControl.AttributeFlag == DssAttributeFlag.ProtectedForWrite);
                             this.recordingStartDateTime = headerControl.RecStartDateTime;
                             this.recordingEndDateTime = headerControl.RecEndDateTime;
-                            this.jobNumber = (int)headerControl.JobNumber;
-                            this.priorityLevel = (int)headerControl.PriorityLevel;
+                            this.jobNumber = headerControl.JobNumber;
+                            this.priorityLevel = headerControl.PriorityLevel;
 
                             headerGetSuccessed = true;
                         }
@@ -863,10 +863,9 @@ namespace DSS.App.FileDownloader
 
             this.routingInfo.DestinationFolderPath = offlineFolderPath;
 
-            DictationTrayFolder preDestinationFolder = this.destinationFolder;
             // The previous tray folder is passed on to the offline folder, which keeps the tray's
             // settings available.
-            this.destinationFolder = new OfflineFolder(this.sourceFolder.Type, offlineFolderPath, preDestinationFolder);
+            this.destinationFolder = new OfflineFolder(this.sourceFolder.Type, offlineFolderPath, this.destinationFolder);
 
             return true;
         }
@@ -1351,10 +1350,8 @@ namespace DSS.App.FileDownloader
                 //ファイル編集をする場合
                 if (this.routingInfo.EnablesFileEdit)
                 {
-                    DictationFile.OperationResult postRet = DictationFile.OperationResult.NotOperation;
-
                     //編集有りのコピーを生成する。
-                    postRet = this.CopyWithEdit();
+                    DictationFile.OperationResult postRet = this.CopyWithEdit();
 
                     //フォーマット変換で元ファイル削除のオプションが有効な場合は
                     //フォーマット変換した際は未変換のファイルを削除する。
@@ -1565,10 +1562,9 @@ namespace DSS.App.FileDownloader
         private DictationFile.OperationResult CopyWithEncryption(string tempFilePath)
         {
             //暗号化して出力ファイルを作成
-            string destinationFilePath = string.Empty;
             // Encrypter receives the same path as input and output; the path it returns may have a
             // changed extension, and that name is used in the tray.
-            destinationFilePath = this.Encrypt(tempFilePath, this.FileFormat, this.routingInfo.EncryptionPassword, this.routingInfo.EncryptionFormat);
+            string destinationFilePath = this.Encrypt(tempFilePath, this.FileFormat, this.routingInfo.EncryptionPassword, this.routingInfo.EncryptionFormat);
 
             //暗号化先ディレクトリを作成
             string destinationPath = Path.Combine(this.routingInfo.DestinationFolderPath, Path.GetFileName(destinationFilePath));
@@ -1775,16 +1771,13 @@ namespace DSS.App.FileDownloader
             FormatConverter converter = new FormatConverter(this, sourceFilePath, decryptionPassword, this.tempFolder.FolderPath);
 
             //変換できるかどうかチェック
-            bool result = converter.IsConvertPossible();
-            if (result == false)
+            if (converter.IsConvertPossible() == false)
             {
                 return string.Empty;
             }
 
             //変換
-            string destinationFilePath = converter.StartConvert();
-
-            return destinationFilePath;
+            return converter.StartConvert();
         }
 
         /// <summary>
@@ -1795,11 +1788,7 @@ namespace DSS.App.FileDownloader
         /// <returns>正しい復号パスワードであった場合はtrue。</returns>
         private bool DecryptTest(string filePath, string decryptionPassword)
         {
-            Decrypter decrypter = new Decrypter();
-
-            bool result = decrypter.DecryptTest(filePath, decryptionPassword);
-
-            return result;
+            return new Decrypter().DecryptTest(filePath, decryptionPassword);
         }
 
         /// <summary>
@@ -1812,11 +1801,7 @@ namespace DSS.App.FileDownloader
         /// <returns>暗号化したファイルパス。</returns>
         private string Encrypt(string sourceFilePath, DssFileFormat fileFormat, string encryptionPassword, Encrypter.DssProEncryptionFormat encryptionVersion = Encrypter.DssProEncryptionFormat.Standard)
         {
-            Encrypter encrypter = new Encrypter();
-
-            string filePath = encrypter.Encrypt(sourceFilePath, sourceFilePath, fileFormat, encryptionPassword, encryptionVersion);
-
-            return filePath;
+            return new Encrypter().Encrypt(sourceFilePath, sourceFilePath, fileFormat, encryptionPassword, encryptionVersion);
         }
 
         /// <summary>
@@ -2049,8 +2034,7 @@ namespace DSS.App.FileDownloader
             }
             else
             {
-                string password = this.getDecryptionPasswordCallback(fileName);
-                return password;
+                return this.getDecryptionPasswordCallback(fileName);
             }
         }
 

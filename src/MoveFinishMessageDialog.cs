@@ -19,14 +19,12 @@ namespace DSS.App.FileDownloader
 		/// </summary>
 		public MoveFinishMessageDialog()
 		{
-			string strGlossaryTemp;
 			DescriptionLinkLabelText = Glossary.GetString ( 80037 );
 			try
 			{
 				LinkArea area = DescriptionLinkLabelLinkArea;
 				area.Start = DescriptionLinkLabelText.Length + 2;
-				strGlossaryTemp = Glossary.GetString ( 80039 );
-				area.Start = area.Start + int.Parse ( strGlossaryTemp ); 
+				area.Start = area.Start + int.Parse ( Glossary.GetString ( 80039 ) );
 				DescriptionLinkLabelLinkArea = area;
 			}
 			catch( Exception e )
